@@ -36,7 +36,7 @@ public class LineDetector : MonoBehaviour
     void OnTriggerEnter(Collider collider)
     {
         Debug.Log("LineDetector OnTriggerEnter");
-        if (this.gameObject.transform.position.z - neutralAltitude < altitudeTolerance)
+        if (Mathf.Abs(this.gameObject.transform.position.z - neutralAltitude) < altitudeTolerance)
         {
             scoreScript.DoSlideBonus(this.gameObject.transform.position);
         }
