@@ -398,7 +398,12 @@ namespace UnityEngine
                 foreach (Collider other in colliders.Where(c => !c.isTrigger))
                 {
                     Tuple<Collider, Collider> pair = Tuple.Create(trigger, other);
-                    if (Overlap(trigger.transform, other.transform) && now.Add(pair) && !touching.Contains(pair))
+                    if (!Overlap(trigger.transform, other.transform))
+                    {
+                        continue;
+                    }
+                    now.Add(pair);
+                    if (!touching.Contains(pair))
                     {
                         foreach (MonoBehaviour behaviour in Behaviours(trigger.gameObject))
                         {
