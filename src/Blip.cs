@@ -1,11 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using System.Security.Principal;
-using System.Linq;
-using Console = System.Console;
 using Object = UnityEngine.Object;
-using Nullable = System.Nullable;
 
 public class BlipScript : MonoBehaviour
 {

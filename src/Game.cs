@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Console = System.Console;
 using Object = UnityEngine.Object;
 
 public class Game : MonoBehaviour
