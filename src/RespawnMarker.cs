@@ -9,8 +9,8 @@ public class RespawnMarker : MonoBehaviour {
 	public float paddleSpeed;
 	Vector3 initialScale;
 	public Vector3 transformScale;
-    public int nodeNumber;
-    private static int nextNodeNumber;
+    public int markerNumber;
+    private static int nextMarkerNumber;
 
 	bool markerActive = false;
 
@@ -18,7 +18,7 @@ public class RespawnMarker : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		initialScale = this.gameObject.transform.localScale;
-        nodeNumber = nextNodeNumber++;
+        markerNumber = nextMarkerNumber++;
     }
 	
 	// Update is called once per frame
